@@ -19,11 +19,11 @@ public partial class InputScript {
     private void detectJoyStickNumbers() {
         string joystickInput = detectPressedKeyOrButton ();
         for(int i= 1; i <= MAX_JOYSTICKS; ++i) {
-            // IndexOf must be above 0, so a name starting with "Joystick" is not counted. Numbers
-            // already taken by the first slot are excluded from the second.
-            if(firstJoystickNumber < 0 && joystickInput.IndexOf("Joystick" + i) > 0) {
+            // The name is found at any position. Numbers already taken by the first slot are
+            // excluded from the second.
+            if(firstJoystickNumber < 0 && joystickInput.IndexOf("Joystick" + i) > -1) {
                 firstJoystickNumber = i;
-            } else if(secondJoystickNumber < 0 && firstJoystickNumber != i && joystickInput.IndexOf("Joystick" + i) > 0) {
+            } else if(secondJoystickNumber < 0 && firstJoystickNumber != i && joystickInput.IndexOf("Joystick" + i) > -1) {
                 // Keeps firstJoystickNumber the lower of the two, so which player is direction and
                 // which is colour does not depend on which pad was pressed first.
                 if(i < firstJoystickNumber) { // swap because order is always going to be low to high
@@ -37,6 +37,16 @@ public partial class InputScript {
         if(firstJoystickNumber > 0 && secondJoystickNumber > 0) {
             joystickNumbersDetected = true;
         }
+    }
+
+    // The name of the key or joystick button held now, or an empty string when none is held.
+    private string detectPressedKeyOrButton() {
+        foreach(KeyCode key in Enum.GetValues(typeof(KeyCode))) {
+            if(Input.GetKey(key)) {
+                return key.ToString();
+            }
+        }
+        return string.Empty;
     }
 
     public string generateSpell() {

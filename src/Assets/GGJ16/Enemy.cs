@@ -36,10 +36,9 @@ namespace Assets.GGJ16 {
                 }
             } else if (damaging) {
                 currentInterval -= Time.deltaTime;
-                // Divided by deathTime, not damageTime, so with defaults the fade starts at 0.75
-                // rather than 1 while green, blue and alpha fall together and the sprite tints
-                // red.
-                var frac = Mathf.Max(currentInterval, 0f) / deathTime;
+                // Falls from 1 to 0 over damageTime while green, blue and alpha fall together and
+                // the sprite tints red.
+                var frac = Mathf.Max(currentInterval, 0f) / damageTime;
                 GetComponent<SpriteRenderer>().material.color = new Color(1f, frac, frac, frac);
                 if (currentInterval <= 0f) {
                     Destroy(gameObject);

@@ -96,9 +96,8 @@ public class Scene {
     public string Screen(int frame) {
         var line = "frame " + frame + " health " + spawner.health + " fire " + fire.fireType + " spell " + Shown(indicator);
         foreach (var enemy in Enemies()) {
-            var renderer = enemy.GetComponent<SpriteRenderer>();
             var shown = enemy.transform.childCount > 0 ? Shown(enemy.transform.GetChild(0).GetComponent<SpellIndicator>()) : "-";
-            line += string.Format(" | enemy {0} x {1:0.0} z {2:0.0} {3} alpha {4:0.00}", shown, enemy.transform.position.x, enemy.transform.position.z, renderer.sprite?.name ?? "-", renderer.material.color.a);
+            line += string.Format(" | enemy {0} x {1:0.0} z {2:0.0} {3} alpha {4:0.00}", shown, enemy.transform.position.x, enemy.transform.position.z, Name(enemy.gameObject), enemy.GetComponent<SpriteRenderer>().material.color.a);
         }
         return line;
     }

@@ -55,21 +55,10 @@ public partial class InputScript {
         // runs every call.
         if (!joystickNumbersDetected) {
             detectJoyStickNumbers ();
-            string index = string.Empty;
-            string joystickInput = getJoystickInput (0, true);
-            index = joystickInput;
-            joystickInput = getJoystickInput (1, true);
-            index = index + ":" + joystickInput;
-                return index;
+            return getJoystickInput (0, true) + ":" + getJoystickInput (1, true);
         }
 
-        string input = string.Empty;
-
-        string joystickInput1 = getJoystickInput (firstJoystickNumber);
-        input = joystickInput1;
-        joystickInput1 = getJoystickInput (secondJoystickNumber);
-        input = input + ":" + joystickInput1;
-        return input;
+        return getJoystickInput (firstJoystickNumber) + ":" + getJoystickInput (secondJoystickNumber);
     }
 
     private string getJoystickInput(int joystickNumber, bool keyBoard = false) {

@@ -148,9 +148,8 @@ namespace Assets.GGJ16
         {
             int arrow = -1;
             int colour = -1;
-            var spellIndicatorObject = spellIndicator;
 
-            var spellIndicatorComponent = spellIndicatorObject.GetComponent<SpellIndicator>();
+            var spellIndicatorComponent = spellIndicator.GetComponent<SpellIndicator>();
             // With no ':' or an empty side, that part stays -1 and its indicator sprite is
             // cleared.
             if (spell.IndexOf(':') > -1)

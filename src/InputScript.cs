@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public partial class InputScript {
+public class InputScript {
     private bool joystickNumbersDetected = false;
 
     private readonly int MAX_JOYSTICKS = 8;
